@@ -1,0 +1,9 @@
+namespace HYDRO.Core.Abstract
+{
+    public interface IUsbConnection
+    {
+        bool CheckPort(string port);
+
+        string FindConnectionPort();
+    }
+}
