@@ -92,6 +92,20 @@ namespace HYDRO.Core.Tests
         }
 
         [Fact]
+        public void ServiceDateReadsBackAndAnUnsetOneAsTheFirstOfJanuary()
+        {
+            var settings = new Settings();
+            settings.Service.Year = 3;
+            settings.Service.Month = 6;
+            settings.Service.Day = 15;
+            var service = reader.GetServiceConfiguration(settings.Compose());
+            Assert.Equal((3, 6, 15), (service.Year, service.Month, service.Day));
+
+            service = reader.GetServiceConfiguration(new Settings().Compose());
+            Assert.Equal((0, 1, 1), (service.Year, service.Month, service.Day));
+        }
+
+        [Fact]
         public void ASavedImageLoadsWithTheSameWords()
         {
             var eeprom = new Settings().Compose();

@@ -333,7 +333,7 @@ namespace HYDRO.Core.Services
             {
                 day = _serviceConfiguration.Day;
                 month = _serviceConfiguration.Month;
-                year = (byte)(2015 - _serviceConfiguration.Year);
+                year = _serviceConfiguration.Year;
             }
             else
             {
