@@ -1,0 +1,86 @@
+namespace HYDRO.Core.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using Device;
+    using Models;
+    using Services;
+    using Xunit;
+
+    public sealed class DeviceCommunicationTests : IDisposable
+    {
+        /// <summary>
+        /// Five full frames and a last one of 32 bytes that the stand-in pads to 64: no full frame
+        /// has an upper half of zeros, which WaitForData64 would take for a half frame.
+        /// </summary>
+        private static readonly byte[] Memory = Enumerable.Range(0, 64 * 5 + 32).Select(i => (byte)(i % 251 + 1)).ToArray();
+
+        private readonly string folder = Directory.CreateTempSubdirectory().FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ASentImageComesBackWordForWord()
+        {
+            using var line = new LoggerLine(folder, "COM7", Memory);
+            var link = new DeviceLink(line.Port);
+            var image = new Settings().Compose();
+
+            var send = new DeviceCommunication(image, new HydroSetting(), link);
+            send.SendConfiguration();
+            var get = new DeviceCommunication(new HydroEEPROM(), new HydroSetting(), link);
+            get.GetConfiguration();
+
+            Assert.Equal((true, false, true, false), (send.Completed(), send.Error(), get.Completed(), get.Error()));
+            Assert.Equal(image.GetEeprom().Take(HydroEEPROM.EE_MAX), get.GetEeprom().GetEeprom().Take(HydroEEPROM.EE_MAX));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DataReadWritesSizeImageAndMemory(bool allFlash)
+        {
+            using var line = new LoggerLine(folder, "COM7", Memory);
+            var link = new DeviceLink(line.Port);
+            var image = new Settings().Compose();
+            new DeviceCommunication(image, new HydroSetting(), link).SendConfiguration();
+            var file = Path.Combine(folder, "data.bin");
+
+            var read = new DeviceCommunication(new HydroEEPROM(), new HydroSetting(), link, file);
+            if (allFlash)
+            {
+                read.GetAllDataRead();
+            }
+            else
+            {
+                read.GetDataRead();
+            }
+
+            var imageBytes = new MemoryStream();
+            image.SaveToStream(imageBytes);
+            Assert.Equal(BitConverter.GetBytes(2326).Concat(imageBytes.ToArray()).Concat(Memory), File.ReadAllBytes(file));
+            Assert.Equal((true, false, true), (read.Completed(), read.Error(), read.ReadingData()));
+            Assert.Equal(Memory.Length, read.GetAllBytesToRead());
+            Assert.Equal(read.GetAllBytesToRead(), read.GetCurrentBytesRead());
+        }
+
+        [Fact]
+        public void ALineNobodyServesEndsInError()
+        {
+            using var line = new LoggerLine(folder, "COM7");
+            var link = new DeviceLink(line.Port);
+
+            var send = new DeviceCommunication(new Settings().Compose(), new HydroSetting(), link);
+            send.SendConfiguration();
+            var get = new DeviceCommunication(new HydroEEPROM(), new HydroSetting(), link);
+            get.GetConfiguration();
+
+            Assert.Equal((true, "MsgBoxDeviceNotRespondingErrorCommunication"), (send.Error(), send.GetError()));
+            Assert.Equal((true, "MsgBoxNoDataFromRegisterErrorCommunication"), (get.Error(), get.GetError()));
+        }
+    }
+}
