@@ -29,7 +29,11 @@ namespace HYDRO.Core.Services
 
                 VirtualCom.Write("TIC");
                 VirtualCom.ReadTimeout = 500;
-                var result = VirtualCom.ReadExisting();
+                var result = string.Empty;
+                while (result.Length < 4)
+                {
+                    result += (char)VirtualCom.ReadChar();
+                }
 
                 if (result == "TAC\0" || result == "G\0\0\0")
                 {
