@@ -61,9 +61,11 @@ namespace Example
             var reader = new EEPROMReader(false);
             var image = get.GetEeprom();
             Console.WriteLine("Device name: {0}", reader.GetDeviceName(image));
-            Console.WriteLine("Slot 1: {0} [{1}]", reader.SetSlot(image, 1), reader.SetSlot(image, 1).Unit);
+            var slot = reader.SetSlot(image, 1);
+            Console.WriteLine("Slot 1: {0} [{1}]", slot, slot.Unit);
             Console.WriteLine("Sending interval code: {0}", reader.SetSendingInterval(image).NormalState);
-            Console.WriteLine("FTP: {0}:{1}", reader.GetFtpConfiguration(image).Url, reader.GetFtpConfiguration(image).Port);
+            var ftp = reader.GetFtpConfiguration(image);
+            Console.WriteLine("FTP: {0}:{1}", ftp.Url, ftp.Port);
 
             var data = new DeviceCommunication(new HydroEEPROM(), setting, link, "data.bin");
             data.GetDataRead();
