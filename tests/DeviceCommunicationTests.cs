@@ -62,7 +62,7 @@ namespace HYDRO.Core.Tests
 
             var imageBytes = new MemoryStream();
             image.SaveToStream(imageBytes);
-            Assert.Equal(BitConverter.GetBytes(2326).Concat(imageBytes.ToArray()).Concat(Memory), File.ReadAllBytes(file));
+            Assert.Equal(BitConverter.GetBytes(2328).Concat(imageBytes.ToArray()).Concat(Memory), File.ReadAllBytes(file));
             Assert.Equal((true, false, true), (read.Completed(), read.Error(), read.ReadingData()));
             Assert.Equal(Memory.Length, read.GetAllBytesToRead());
             Assert.Equal(read.GetAllBytesToRead(), read.GetCurrentBytesRead());

@@ -24,6 +24,7 @@ namespace HYDRO.Core.Tests
 
             var alarm = reader.SetAlarm(eeprom)[0];
             Assert.Equal((true, 12.5f, true, -3.75f), (alarm.AlarmUpIsChecked, alarm.AlarmUp, alarm.AlarmDownIsChecked, alarm.AlarmDown));
+            Assert.True(eeprom.ReadAlarm(1, ref alarm.AlarmUp, ref alarm.AlarmDown, ref alarm.AlarmUpIsChecked, ref alarm.AlarmDownIsChecked));
 
             var interval = reader.SetSendingInterval(eeprom);
             Assert.Equal((5, 2, 300), (interval.NormalState, interval.AlarmState, (int)interval.Offset));
@@ -108,16 +109,44 @@ namespace HYDRO.Core.Tests
         [Fact]
         public void ASavedImageLoadsWithTheSameWords()
         {
-            var eeprom = new Settings().Compose();
+            var settings = new Settings();
+            settings.HourTime.Timer[26, 23] = true;
+            var eeprom = settings.Compose();
             var file = Path.GetTempFileName();
 
             eeprom.SaveFile(file);
-            Assert.Equal(2322, new FileInfo(file).Length);
+            Assert.Equal(2324, new FileInfo(file).Length);
             var loaded = new HydroEEPROM();
             loaded.LoadFile(file);
             File.Delete(file);
 
             Assert.Equal(eeprom.GetEeprom().Take(HydroEEPROM.EE_MAX), loaded.GetEeprom().Take(HydroEEPROM.EE_MAX));
+            Assert.Equal(settings.HourTime.Timer, reader.GetSlotHourTime(loaded).Timer);
+        }
+
+        [Fact]
+        public void ModbusRegisterTypesReadBackBesideTheStartRegister()
+        {
+            var eeprom = new HydroEEPROM();
+            var types = Enumerable.Range(0, 16).Select(i => (byte)(i % 5 + 1)).ToArray();
+            eeprom.WriteModbusStartReg(40001);
+            eeprom.WriteModbusRegConf(types);
+
+            var read = new byte[16];
+            ushort start = 0;
+            Assert.True(eeprom.ReadModbusRegConf(ref read) && eeprom.ReadModbusStartReg(ref start));
+            Assert.Equal(types, read);
+            Assert.Equal(40001, start);
+        }
+
+        [Fact]
+        public void SlotsPast26AreRefusedAndLeaveOtherSettingsAlone()
+        {
+            var eeprom = new Settings().Compose();
+            var words = eeprom.GetEeprom().ToArray();
+
+            Assert.False(eeprom.WriteSlot(27, "T", "u", 0, 0, 0, 0, 0, 1f, 1f, 1f, 1f));
+            Assert.Equal(words, eeprom.GetEeprom());
         }
     }
 }

@@ -95,10 +95,10 @@ namespace HYDRO.Core.Models
 
         /* REGISTERS */
         const UInt16 EE_START_REG = 2600;
-        const UInt16 EE_REGISTERS_CONF_1 = 2600;
-        const UInt16 EE_REGISTERS_CONF_2 = 2600;
-        const UInt16 EE_REGISTERS_CONF_3 = 2600;
-        const UInt16 EE_REGISTERS_CONF_4 = 2600;
+        const UInt16 EE_REGISTERS_CONF_1 = 2601;
+        const UInt16 EE_REGISTERS_CONF_2 = 2602;
+        const UInt16 EE_REGISTERS_CONF_3 = 2603;
+        const UInt16 EE_REGISTERS_CONF_4 = 2604;
         const UInt16 EE_MODBUS_CONF = 833;
         const UInt16 EE_START_REG_1 = 834;
         const UInt16 EE_START_REG_2 = 835;
@@ -212,7 +212,7 @@ namespace HYDRO.Core.Models
         /* Hour sampling time */
         const UInt16 EE_HOUR_SLOT_1 = 1110;
         const UInt16 EE_HOUR_SLOT_26 = 1160;
-        public const UInt16 EE_MAX = 1161;
+        public const UInt16 EE_MAX = 1162;
 
         public const byte EE_CONFIG_OK = 0x00;
         public const byte EE_CONFIG_ERROR = 0x01;
@@ -563,7 +563,7 @@ namespace HYDRO.Core.Models
          ***************************************************/
         private static UInt16 get_slot_vir_addr(Byte nr_slot)
         {
-            if ((nr_slot < 1) || (nr_slot > 28)) { return 1; }
+            if ((nr_slot < 1) || (nr_slot > 26)) { return 1; }
 
             else { return (ushort)(25 * (nr_slot - 1) + EE_SLOT1); }
         }
@@ -819,19 +819,19 @@ namespace HYDRO.Core.Models
         }
 
         /// <summary>
-        /// The image size in bytes, that is 1161 words, which equals EE_MAX times 2. Block counts
+        /// The image size in bytes, that is 1162 words, which equals EE_MAX times 2. Block counts
         /// and the serial buffer all derive from this value.
         /// </summary>
         public uint SIZE_EEPROM
         {
             get
             {
-                return 2322;
+                return 2324;
             }
         }
 
         /// <summary>
-        /// 2322 / 64 = 36 with 18 bytes left over, so there are 37 blocks. The last block is the
+        /// 2324 / 64 = 36 with 20 bytes left over, so there are 37 blocks. The last block is the
         /// short one.
         /// </summary>
         public uint PARTS64_EEPROM
@@ -845,7 +845,7 @@ namespace HYDRO.Core.Models
         }
 
         /// <summary>
-        /// 2322 / 32 = 72 with 18 bytes left over, so there are 73 blocks.
+        /// 2324 / 32 = 72 with 20 bytes left over, so there are 73 blocks.
         /// </summary>
         public uint PARTS32_EEPROM
         {
@@ -859,7 +859,7 @@ namespace HYDRO.Core.Models
 
         /// <summary>
         /// Block k of 64 bytes covers words 32k..32k+31, low byte first. The last block (index 36)
-        /// holds only 18 bytes, which are words 1152..1160.
+        /// holds only 20 bytes, which are words 1152..1161.
         /// </summary>
         public byte[] getPartEeprom(int part64)
         {
@@ -892,8 +892,8 @@ namespace HYDRO.Core.Models
         }
 
         /// <summary>
-        /// Block k of 32 bytes fills words 16k..16k+15. For the last block (index 72), only 18
-        /// bytes are read, filling words 1152..1160. data32 must hold at least that many bytes.
+        /// Block k of 32 bytes fills words 16k..16k+15. For the last block (index 72), only 20
+        /// bytes are read, filling words 1152..1161. data32 must hold at least that many bytes.
         /// </summary>
         public bool setPartEeprom(byte[] data32, int part32)
         {
@@ -1161,13 +1161,13 @@ namespace HYDRO.Core.Models
             if (!eeprom_writevariable(EE_REGISTERS_CONF_1, data)) { return false; }
 
             data = (UInt16)((regs[9] << 12) | (regs[8] << 9) | (regs[7] << 6) | (regs[6] << 3) | (regs[5]));
-            if (!eeprom_writevariable(EE_REGISTERS_CONF_1, data)) { return false; }
+            if (!eeprom_writevariable(EE_REGISTERS_CONF_2, data)) { return false; }
 
             data = (UInt16)((regs[14] << 12) | (regs[13] << 9) | (regs[12] << 6) | (regs[11] << 3) | (regs[10]));
-            if (!eeprom_writevariable(EE_REGISTERS_CONF_1, data)) { return false; }
+            if (!eeprom_writevariable(EE_REGISTERS_CONF_3, data)) { return false; }
 
             data = (UInt16)(regs[15]);
-            if (!eeprom_writevariable(EE_REGISTERS_CONF_1, data)) { return false; }
+            if (!eeprom_writevariable(EE_REGISTERS_CONF_4, data)) { return false; }
             return true;
         }
 
@@ -1470,7 +1470,7 @@ namespace HYDRO.Core.Models
             else { isdown = true; down = down_temp; }
 
 
-            return false;
+            return true;
         }
 
         public Boolean ReadSendOffset(ref UInt16 sendoffset)
@@ -1569,17 +1569,17 @@ namespace HYDRO.Core.Models
             for (byte i = 0; i < 5; i++)
             { regs[i] = (byte)(((7 << (i * 3)) & data) >> (i * 3)); }
 
-            if (!eeprom_readvariable(EE_REGISTERS_CONF_1, ref data)) { return false; }
+            if (!eeprom_readvariable(EE_REGISTERS_CONF_2, ref data)) { return false; }
 
             for (byte i = 0; i < 5; i++)
             { regs[i + 5] = (byte)(((7 << (i * 3)) & data) >> (i * 3)); }
 
-            if (!eeprom_readvariable(EE_REGISTERS_CONF_1, ref data)) { return false; }
+            if (!eeprom_readvariable(EE_REGISTERS_CONF_3, ref data)) { return false; }
 
             for (byte i = 0; i < 5; i++)
             { regs[i + 10] = (byte)(((7 << (i * 3)) & data) >> (i * 3)); }
 
-            if (!eeprom_readvariable(EE_REGISTERS_CONF_1, ref data)) { return false; }
+            if (!eeprom_readvariable(EE_REGISTERS_CONF_4, ref data)) { return false; }
 
             regs[15] = (byte)(data & 7);
 
@@ -1731,14 +1731,14 @@ namespace HYDRO.Core.Models
         }
 
         /// <summary>
-        /// Sends 1161 words as 2322 bytes, low byte first, in one serial write. A failed write
+        /// Sends 1162 words as 2324 bytes, low byte first, in one serial write. A failed write
         /// returns false instead of throwing.
         /// </summary>
         private Boolean SendData(SerialPort port)
         {
-            byte[] buffer = new byte[2322];
+            byte[] buffer = new byte[2324];
             int j = 0;
-            for (int i = 0; i < 2322;)
+            for (int i = 0; i < 2324;)
             {
                 buffer[i] |= (byte)(eeprom[j] & 0x00FF);
                 buffer[i + 1] |= (byte)((eeprom[j] & 0xFF00) >> 8);
@@ -1747,7 +1747,7 @@ namespace HYDRO.Core.Models
             }
             try
             {
-                port.Write(buffer, 0, 2322);
+                port.Write(buffer, 0, 2324);
                 return true;
             }
             catch (Exception)
@@ -1761,7 +1761,7 @@ namespace HYDRO.Core.Models
         /// </summary>
         public Boolean SaveToStream(Stream streamer)
         {
-            // Writes EE_MAX words as 2322 bytes. BitConverter uses host order, which is low byte
+            // Writes EE_MAX words as 2324 bytes. BitConverter uses host order, which is low byte
             // first on little-endian hosts, the order LoadFile assumes. The stream is left open
             // for the caller.
             for (int i = 0; i < EE_MAX; i++)
@@ -1775,7 +1775,7 @@ namespace HYDRO.Core.Models
 
         public Boolean SaveFile(String file)
         {
-            FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
+            using FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
             SaveToStream(fs);
             fs.Close();
             return true;
@@ -1783,7 +1783,7 @@ namespace HYDRO.Core.Models
 
         public Boolean LoadFile(String file)
         {
-            FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
+            using FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
             for (int i = 0; i < EE_MAX; i++)
             {
                 // At end of file ReadByte returns -1, which this cast turns into 0xFFFF, so a
@@ -1805,7 +1805,7 @@ namespace HYDRO.Core.Models
         }
 
         /// <summary>
-        /// The image holds 3000 words, but only words 0..1160 are transferred, saved or loaded.
+        /// The image holds 3000 words, but only words 0..1161 are transferred, saved or loaded.
         /// </summary>
         UInt16[] eeprom = new UInt16[3000];
     }
