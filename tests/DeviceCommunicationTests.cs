@@ -2,7 +2,9 @@ namespace HYDRO.Core.Tests
 {
     using System;
     using System.IO;
+    using System.IO.Ports;
     using System.Linq;
+    using System.Threading.Tasks;
     using Device;
     using Models;
     using Services;
@@ -66,6 +68,41 @@ namespace HYDRO.Core.Tests
             Assert.Equal((true, false, true), (read.Completed(), read.Error(), read.ReadingData()));
             Assert.Equal(Memory.Length, read.GetAllBytesToRead());
             Assert.Equal(read.GetAllBytesToRead(), read.GetCurrentBytesRead());
+        }
+
+        [Fact]
+        public void ALoggerThatSendsAheadIsStillReadFrameByFrame()
+        {
+            using var line = new LoggerLine(folder, "COM7");
+            using var logger = new SerialPort(Path.Combine(folder, "logger.tty"));
+            logger.ReadTimeout = 5000;
+            logger.Open();
+            var imageBytes = new MemoryStream();
+            new Settings().Compose().SaveToStream(imageBytes);
+            var head = new byte[32];
+            head[0] = 0x16;
+            BitConverter.GetBytes(Memory.Length).CopyTo(head, 3);
+            var flash = head.Concat(Memory).Concat(new byte[32]).Concat(new byte[] { 0x18 }).Concat(new byte[63]).ToArray();
+            var file = Path.Combine(folder, "data.bin");
+            var read = new DeviceCommunication(new HydroEEPROM(), new HydroSetting(), new DeviceLink(line.Port), file);
+
+            // The image goes ahead of the request, the memory all at once on 0x15.
+            logger.Write(imageBytes.ToArray(), 0, (int)imageBytes.Length);
+            var device = Task.Factory.StartNew(() =>
+            {
+                var received = new byte[100];
+                for (var count = 0; Array.IndexOf(received, (byte)0x15, 0, count) < 0;)
+                {
+                    count += logger.Read(received, count, received.Length - count);
+                }
+
+                logger.Write(flash, 0, flash.Length);
+            }, TaskCreationOptions.LongRunning);
+            read.GetDataRead();
+
+            device.Wait();
+            Assert.Equal(BitConverter.GetBytes(2328).Concat(imageBytes.ToArray()).Concat(Memory), File.ReadAllBytes(file));
+            Assert.Equal((true, false), (read.Completed(), read.Error()));
         }
 
         [Fact]

@@ -163,7 +163,7 @@ namespace HYDRO.Core.Services
                 if (deviceLink.BytesToRead > 31)
                 {
                     br = deviceLink.BytesToRead;
-                    deviceLink.Read(data, 32);
+                    br = deviceLink.Read(data, 32);
                     return br;
                 }
 
@@ -198,7 +198,7 @@ namespace HYDRO.Core.Services
                         Console.WriteLine("****************************************");
                     }
 
-                    deviceLink.Read(data, 64);
+                    br = deviceLink.Read(data, 64);
 
                     int tmp = 0;
                     for (int x = 32; x < 64; x++)
