@@ -118,6 +118,14 @@ namespace HYDRO.Core.Tests
 
             Assert.Equal((true, "MsgBoxDeviceNotRespondingErrorCommunication"), (send.Error(), send.GetError()));
             Assert.Equal((true, "MsgBoxNoDataFromRegisterErrorCommunication"), (get.Error(), get.GetError()));
+
+            var file = Path.Combine(folder, "data.bin");
+            var read = new DeviceCommunication(new HydroEEPROM(), new HydroSetting(), link, file);
+            read.GetDataRead();
+            Assert.Equal((true, 4L), (read.Error(), new FileInfo(file).Length));
+            read = new DeviceCommunication(new HydroEEPROM(), new HydroSetting(), link, file);
+            read.GetAllDataRead();
+            Assert.Equal((true, 4L), (read.Error(), new FileInfo(file).Length));
         }
     }
 }

@@ -387,6 +387,10 @@ namespace HYDRO.Core.Services
             }
 
             ReadData(false);
+            if (error)
+            {
+                return;
+            }
 
             SaveToStreamEeprom();
 
@@ -405,6 +409,10 @@ namespace HYDRO.Core.Services
             }
 
             ReadData(false);
+            if (error)
+            {
+                return;
+            }
 
             SaveToStreamEeprom();
 
