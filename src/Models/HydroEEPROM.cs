@@ -826,7 +826,7 @@ namespace HYDRO.Core.Models
         {
             get
             {
-                return 2324;
+                return EE_MAX * 2;
             }
         }
 
@@ -1736,9 +1736,9 @@ namespace HYDRO.Core.Models
         /// </summary>
         private Boolean SendData(SerialPort port)
         {
-            byte[] buffer = new byte[2324];
+            byte[] buffer = new byte[SIZE_EEPROM];
             int j = 0;
-            for (int i = 0; i < 2324;)
+            for (int i = 0; i < SIZE_EEPROM;)
             {
                 buffer[i] |= (byte)(eeprom[j] & 0x00FF);
                 buffer[i + 1] |= (byte)((eeprom[j] & 0xFF00) >> 8);
@@ -1747,7 +1747,7 @@ namespace HYDRO.Core.Models
             }
             try
             {
-                port.Write(buffer, 0, 2324);
+                port.Write(buffer, 0, (int)SIZE_EEPROM);
                 return true;
             }
             catch (Exception)
