@@ -162,7 +162,6 @@ namespace HYDRO.Core.Services
             {
                 if (deviceLink.BytesToRead > 31)
                 {
-                    br = deviceLink.BytesToRead;
                     br = deviceLink.Read(data, 32);
                     return br;
                 }
