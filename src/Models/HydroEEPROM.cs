@@ -393,7 +393,7 @@ namespace HYDRO.Core.Models
         /// word addr gets 0x0000 and word addr+1 gets 0x3F80. Only addr is range-checked, so addr+1
         /// can reach the array's last index.
         /// </summary>
-        private Boolean eeprom_writ(UInt16 addr, float data)
+        private Boolean eeprom_writevariable(UInt16 addr, float data)
         {
             if (addr > 0 && addr < 3000)
             {
@@ -425,7 +425,8 @@ namespace HYDRO.Core.Models
         }
 
         /// <summary>
-        /// Rebuilds the float from two words, low half first, to mirror eeprom_writ.
+        /// Rebuilds the float from two words, low half first, to mirror eeprom_writevariable for
+        /// floats.
         /// </summary>
         private Boolean eeprom_readvariable(UInt16 addr, ref float bfloat)
         {
@@ -957,11 +958,11 @@ namespace HYDRO.Core.Models
             data = (UInt16)(par << 8 | sensor);
             if (!eeprom_writevariable((UInt16)(addr + 15), data)) { return false; }
 
-            if (!eeprom_writ((UInt16)(addr + 11), a)) { return false; }
-            if (!eeprom_writ((UInt16)(addr + 13), b)) { return false; }
+            if (!eeprom_writevariable((UInt16)(addr + 11), a)) { return false; }
+            if (!eeprom_writevariable((UInt16)(addr + 13), b)) { return false; }
 
-            if (!eeprom_writ((UInt16)(addr + 21), x1)) { return false; }
-            if (!eeprom_writ((UInt16)(addr + 23), x2)) { return false; }
+            if (!eeprom_writevariable((UInt16)(addr + 21), x1)) { return false; }
+            if (!eeprom_writevariable((UInt16)(addr + 23), x2)) { return false; }
 
             return true;
         }
@@ -1020,7 +1021,7 @@ namespace HYDRO.Core.Models
 
             if (isup)
             {
-                if (!eeprom_writ((UInt16)EE_ALARM_X_UP, up)) { return false; }
+                if (!eeprom_writevariable((UInt16)EE_ALARM_X_UP, up)) { return false; }
             }
             else
             {
@@ -1029,7 +1030,7 @@ namespace HYDRO.Core.Models
             }
             if (isdown)
             {
-                if (!eeprom_writ((UInt16)(EE_ALARM_X_UP + 2), down)) { return false; }
+                if (!eeprom_writevariable((UInt16)(EE_ALARM_X_UP + 2), down)) { return false; }
             }
             else
             {
@@ -1232,13 +1233,13 @@ namespace HYDRO.Core.Models
 
         public Boolean WriteSMSCalibration(float a1, float b1, float a2, float b2, float a3, float b3)
         {
-            if (!eeprom_writ(EE_SMS_A_1, a1)) { return false; }
-            if (!eeprom_writ(EE_SMS_A_2, a2)) { return false; }
-            if (!eeprom_writ(EE_SMS_A_3, a3)) { return false; }
+            if (!eeprom_writevariable(EE_SMS_A_1, a1)) { return false; }
+            if (!eeprom_writevariable(EE_SMS_A_2, a2)) { return false; }
+            if (!eeprom_writevariable(EE_SMS_A_3, a3)) { return false; }
 
-            if (!eeprom_writ(EE_SMS_B_1, b1)) { return false; }
-            if (!eeprom_writ(EE_SMS_B_2, b2)) { return false; }
-            if (!eeprom_writ(EE_SMS_B_3, b3)) { return false; }
+            if (!eeprom_writevariable(EE_SMS_B_1, b1)) { return false; }
+            if (!eeprom_writevariable(EE_SMS_B_2, b2)) { return false; }
+            if (!eeprom_writevariable(EE_SMS_B_3, b3)) { return false; }
             return true;
         }
 
