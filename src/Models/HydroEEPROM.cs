@@ -436,10 +436,9 @@ namespace HYDRO.Core.Models
                 UInt16 raw32bits_1 = eeprom[addr + 1];
 
                 byte[] bar = new Byte[4];
-                byte[] bar1 = new Byte[4];
 
                 //Split variable into array of 8bits
-                bar1 = BitConverter.GetBytes(raw32bits_0);
+                byte[] bar1 = BitConverter.GetBytes(raw32bits_0);
                 bar[0] = bar1[0];
                 bar[1] = bar1[1];
 
@@ -481,8 +480,7 @@ namespace HYDRO.Core.Models
                 int i = 0;
                 while (max_len > 1)
                 {
-                    UInt16 data = 0;
-                    data = (UInt16)cmd2[i];
+                    UInt16 data = cmd2[i];
                     if (cmd2[i] != 0x00)
                     {
                         i++;
@@ -493,7 +491,7 @@ namespace HYDRO.Core.Models
                         }
                     }
                     else { max_len = 2; }
-                    if (!eeprom_writevariable(addr++, (UInt16)(data))) { return false; }
+                    if (!eeprom_writevariable(addr++, data)) { return false; }
                     i++;
                     max_len -= 2;
                 }
@@ -526,8 +524,6 @@ namespace HYDRO.Core.Models
                 max_len -= 2;
             }
 
-            i = 0;
-            i = 0;
             for (i = 0; i < max; i++)
             {
                 if (cmd[i] == 0x00) { break; }
@@ -709,7 +705,7 @@ namespace HYDRO.Core.Models
                         else
                         {
                             mant = mant | 0x800000;  /* set "1" bit first */
-                            hmant = (UInt16)(mant >> (14 - (Int32)expo));
+                            hmant = (UInt16)(mant >> (14 - expo));
 
                             // This rounds half up on the first bit shifted out. A carry can ripple
                             // into the exponent field, which still yields the next representable
@@ -864,15 +860,15 @@ namespace HYDRO.Core.Models
         /// </summary>
         public byte[] getPartEeprom(int part64)
         {
-            byte[] get32bytes;
+            byte[] block;
             int j = 0;
             if (part64 < (PARTS64_EEPROM - 1))
             {
-                get32bytes = new Byte[64];
+                block = new Byte[64];
                 for (int i = 0; i < 64;)
                 {
-                    get32bytes[i] |= (byte)(eeprom[(part64 * 32) + j] & 0x00FF);
-                    get32bytes[i + 1] |= (byte)((eeprom[(part64 * 32) + j] & 0xFF00) >> 8);
+                    block[i] |= (byte)(eeprom[(part64 * 32) + j] & 0x00FF);
+                    block[i + 1] |= (byte)((eeprom[(part64 * 32) + j] & 0xFF00) >> 8);
                     i += 2;
                     j++;
                 }
@@ -880,16 +876,16 @@ namespace HYDRO.Core.Models
             else
             {
                 uint realSize = SIZE_EEPROM % 64;
-                get32bytes = new Byte[realSize];
+                block = new Byte[realSize];
                 for (int i = 0; i < realSize;)
                 {
-                    get32bytes[i] |= (byte)(eeprom[(part64 * 32) + j] & 0x00FF);
-                    get32bytes[i + 1] |= (byte)((eeprom[(part64 * 32) + j] & 0xFF00) >> 8);
+                    block[i] |= (byte)(eeprom[(part64 * 32) + j] & 0x00FF);
+                    block[i + 1] |= (byte)((eeprom[(part64 * 32) + j] & 0xFF00) >> 8);
                     i += 2;
                     j++;
                 }
             }
-            return get32bytes;
+            return block;
         }
 
         /// <summary>
@@ -944,7 +940,7 @@ namespace HYDRO.Core.Models
                 Console.WriteLine("{0} null w unicie", slot);
             }
             addr = get_slot_vir_addr(slot);
-            if (addr == (Byte)EE_DEV_ID) { return false; }      //Error check
+            if (addr == EE_DEV_ID) { return false; }      //Error check
             if (alarm > EE_ALARM_3) { return false; }
 
             // En alarmas para acceder los varios bits se le puede dar valores dentro del hydrocom con estos enums
@@ -1021,11 +1017,11 @@ namespace HYDRO.Core.Models
 
             if (isup)
             {
-                if (!eeprom_writevariable((UInt16)EE_ALARM_X_UP, up)) { return false; }
+                if (!eeprom_writevariable(EE_ALARM_X_UP, up)) { return false; }
             }
             else
             {
-                if (!eeprom_writevariable((UInt16)EE_ALARM_X_UP, EE_ALARM_THRESHOLD_OFF)) { return false; }
+                if (!eeprom_writevariable(EE_ALARM_X_UP, EE_ALARM_THRESHOLD_OFF)) { return false; }
                 if (!eeprom_writevariable((UInt16)(EE_ALARM_X_UP + 1), EE_ALARM_THRESHOLD_OFF)) { return false; }
             }
             if (isdown)
@@ -1056,7 +1052,7 @@ namespace HYDRO.Core.Models
             // twice and masks a different bit each time.
             flags = sftp | (activeFtp << 1);
 
-            if (!eeprom_writevariable((UInt16)EE_FLAG_SFTP, (UInt16)flags))
+            if (!eeprom_writevariable(EE_FLAG_SFTP, (UInt16)flags))
             {
                 return false;
             }
@@ -1278,13 +1274,11 @@ namespace HYDRO.Core.Models
             UInt16 data1, data2;
             UInt16 addr_eeprom = (UInt16)(EE_SDIA_1 + (2 * sdi));
 
-            data1 = 0;
             data1 = (UInt16)(ver << 12); /*SDI ver*/
                                          /* option to select metric or english measure -- Limitation of one physical port to use both methods*/
             data1 += (UInt16)(type << 8);
             /* Physical direction of the sensor, A to Z */
-            data1 += (UInt16)addr;
-            data2 = 0;
+            data1 += addr;
             data2 = index;
 
             if (!(eeprom_writevariable(addr_eeprom, data1))) { return false; }
@@ -1315,7 +1309,6 @@ namespace HYDRO.Core.Models
 
             for (int i = 0; i < 26; i += 2)
             {
-                dataType = 0;
                 dataType = modbusSlaveConfiguration.DataType[i];
                 dataType += (UInt16)(modbusSlaveConfiguration.DataType[i + 1] << 8);
 
@@ -1358,7 +1351,7 @@ namespace HYDRO.Core.Models
             UInt16 addr;
             if ((addr = get_slot_vir_addr(slot)) == 1) { return false; }
 
-            if (!eeprom_readstring(ref title, (UInt16)addr, EE_SLOT_TITLE_LEN)) { return false; }
+            if (!eeprom_readstring(ref title, addr, EE_SLOT_TITLE_LEN)) { return false; }
             if (!eeprom_readstring(ref unit, (UInt16)(addr + 16), (1 + 10 - 1))) { return false; }
             UInt16 data = 0;
             if (eeprom_readvariable((UInt16)(addr + 10), ref data))
@@ -1767,8 +1760,7 @@ namespace HYDRO.Core.Models
             // for the caller.
             for (int i = 0; i < EE_MAX; i++)
             {
-                var array = new Byte[2];
-                array = BitConverter.GetBytes(eeprom[i]);
+                var array = BitConverter.GetBytes(eeprom[i]);
                 streamer.Write(array, 0, 2);
             }
             return true;
