@@ -560,7 +560,7 @@ namespace HYDRO.Core.Models
          ***************************************************/
         private static UInt16 get_slot_vir_addr(Byte nr_slot)
         {
-            if ((nr_slot < 1) || (nr_slot > 26)) { return 1; }
+            if ((nr_slot < 1) || (nr_slot > Consts.MAX_CHANNEL)) { return 1; }
 
             else { return (ushort)(25 * (nr_slot - 1) + EE_SLOT1); }
         }
@@ -1296,7 +1296,7 @@ namespace HYDRO.Core.Models
         {
             // ---------------- CONFIGURAION REGISTERS START BEGINING -----------------//
             bool allRegWrited = true;
-            for (int i = 0; i < 26; i++)
+            for (int i = 0; i < Consts.MAX_CHANNEL; i++)
             {
                 if (!eeprom_writevariable((UInt16)(EE_ModbusSlaveReg_CH_1 + i), modbusSlaveConfiguration.Reg[i]))
                 {
@@ -1307,7 +1307,7 @@ namespace HYDRO.Core.Models
             int posRegister = 0;
             UInt16 dataType;
 
-            for (int i = 0; i < 26; i += 2)
+            for (int i = 0; i < Consts.MAX_CHANNEL; i += 2)
             {
                 dataType = modbusSlaveConfiguration.DataType[i];
                 dataType += (UInt16)(modbusSlaveConfiguration.DataType[i + 1] << 8);
@@ -1615,7 +1615,7 @@ namespace HYDRO.Core.Models
         }
         public Boolean ReadModbusSlaveConfiguration(ref ModbusSlaveConfiguration modbusSlave)
         {
-            for (int i = 0; i < 26; i++)
+            for (int i = 0; i < Consts.MAX_CHANNEL; i++)
             {
                 if (!eeprom_readvariable((UInt16)(EE_ModbusSlaveReg_CH_1 + i), ref modbusSlave.Reg[i])) { return false; }
                 // Each type is first set to USHORT, then overwritten from the packed words below.
@@ -1623,7 +1623,7 @@ namespace HYDRO.Core.Models
             }
             UInt16 dataType = 0;
             int j = 0;
-            for (int i = 0; i < 26; i += 2)
+            for (int i = 0; i < Consts.MAX_CHANNEL; i += 2)
             {
                 if (!eeprom_readvariable((UInt16)(EE_ModbusSlaveDataType_CH_1i2 + j), ref dataType))
                 {

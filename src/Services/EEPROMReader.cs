@@ -24,8 +24,8 @@ namespace HYDRO.Core.Services
 
         public Slot[] SetSlots(HydroEEPROM eeprom)
         {
-            Slot[] slots = new Slot[26];
-            for (byte i = 1; i < 27; i++)
+            Slot[] slots = new Slot[Consts.MAX_CHANNEL];
+            for (byte i = 1; i <= Consts.MAX_CHANNEL; i++)
             {
                 slots[i - 1] = SetSlot(eeprom, i);
             }
@@ -144,9 +144,9 @@ namespace HYDRO.Core.Services
                 alarmSms.SmsNumer3IsChecked = true;
             }
             eeprom.ReadCSMS(ref alarmSms.SmsCentrumNumer);
-            eeprom.ReadMsgSMS(ref alarmSms.SmsMessage1, 1);
-            eeprom.ReadMsgSMS(ref alarmSms.SmsMessage2, 2);
-            eeprom.ReadMsgSMS(ref alarmSms.SmsMessage3, 3);
+            eeprom.ReadMsgSMS(ref alarmSms.SmsMessage1, HydroEEPROM.EE_ALARM_1);
+            eeprom.ReadMsgSMS(ref alarmSms.SmsMessage2, HydroEEPROM.EE_ALARM_2);
+            eeprom.ReadMsgSMS(ref alarmSms.SmsMessage3, HydroEEPROM.EE_ALARM_3);
             return alarmSms;
         }
 
@@ -193,21 +193,21 @@ namespace HYDRO.Core.Services
         public SdiModel GetSdi(HydroEEPROM eeprom)
         {
             SdiModel sdiModel = new SdiModel();
-            eeprom.ReadSDI(0, ref sdiModel.SdiA.Address, ref sdiModel.SdiA.Ver, ref sdiModel.SdiA.Index, ref sdiModel.SdiA.Type);
-            eeprom.ReadSDI(1, ref sdiModel.SdiB.Address, ref sdiModel.SdiB.Ver, ref sdiModel.SdiB.Index, ref sdiModel.SdiB.Type);
-            eeprom.ReadSDI(2, ref sdiModel.SdiC.Address, ref sdiModel.SdiC.Ver, ref sdiModel.SdiC.Index, ref sdiModel.SdiC.Type);
-            eeprom.ReadSDI(3, ref sdiModel.SdiD.Address, ref sdiModel.SdiD.Ver, ref sdiModel.SdiD.Index, ref sdiModel.SdiD.Type);
-            eeprom.ReadSDI(4, ref sdiModel.SdiE.Address, ref sdiModel.SdiE.Ver, ref sdiModel.SdiE.Index, ref sdiModel.SdiE.Type);
-            eeprom.ReadSDI(5, ref sdiModel.SdiF.Address, ref sdiModel.SdiF.Ver, ref sdiModel.SdiF.Index, ref sdiModel.SdiF.Type);
-            eeprom.ReadSDI(6, ref sdiModel.SdiG.Address, ref sdiModel.SdiG.Ver, ref sdiModel.SdiG.Index, ref sdiModel.SdiG.Type);
-            eeprom.ReadSDI(7, ref sdiModel.SdiH.Address, ref sdiModel.SdiH.Ver, ref sdiModel.SdiH.Index, ref sdiModel.SdiH.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_A, ref sdiModel.SdiA.Address, ref sdiModel.SdiA.Ver, ref sdiModel.SdiA.Index, ref sdiModel.SdiA.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_B, ref sdiModel.SdiB.Address, ref sdiModel.SdiB.Ver, ref sdiModel.SdiB.Index, ref sdiModel.SdiB.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_C, ref sdiModel.SdiC.Address, ref sdiModel.SdiC.Ver, ref sdiModel.SdiC.Index, ref sdiModel.SdiC.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_D, ref sdiModel.SdiD.Address, ref sdiModel.SdiD.Ver, ref sdiModel.SdiD.Index, ref sdiModel.SdiD.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_E, ref sdiModel.SdiE.Address, ref sdiModel.SdiE.Ver, ref sdiModel.SdiE.Index, ref sdiModel.SdiE.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_F, ref sdiModel.SdiF.Address, ref sdiModel.SdiF.Ver, ref sdiModel.SdiF.Index, ref sdiModel.SdiF.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_G, ref sdiModel.SdiG.Address, ref sdiModel.SdiG.Ver, ref sdiModel.SdiG.Index, ref sdiModel.SdiG.Type);
+            eeprom.ReadSDI(HydroEEPROM.EE_SDI_H, ref sdiModel.SdiH.Address, ref sdiModel.SdiH.Ver, ref sdiModel.SdiH.Index, ref sdiModel.SdiH.Type);
             return sdiModel;
         }
 
         public SlotHourTime GetSlotHourTime(HydroEEPROM eeprom)
         {
             SlotHourTime slotHourTime = new SlotHourTime();
-            for (int i = 1; i < 27; i++)
+            for (int i = 1; i <= Consts.MAX_CHANNEL; i++)
             {
                 ushort joinedSlotHour = 0;
                 ushort joinedSlotMinute = 0;
@@ -250,13 +250,13 @@ namespace HYDRO.Core.Services
         {
             ServiceConfiguration serviceConfiguration = new ServiceConfiguration();
             eeprom.ReadAdcRefVoltage(ref serviceConfiguration.AdcRef);
-            eeprom.ReadPT100(1, ref serviceConfiguration.PT100_5);
-            eeprom.ReadPT100(2, ref serviceConfiguration.PT100_6);
-            eeprom.ReadPT100(3, ref serviceConfiguration.PT100_7);
-            eeprom.ReadPT100(4, ref serviceConfiguration.PT100_8);
-            eeprom.ReadSMSCalibration(1, ref serviceConfiguration.Alarm1A, ref serviceConfiguration.Alarm1B);
-            eeprom.ReadSMSCalibration(2, ref serviceConfiguration.Alarm2A, ref serviceConfiguration.Alarm2B);
-            eeprom.ReadSMSCalibration(3, ref serviceConfiguration.Alarm3A, ref serviceConfiguration.Alarm3B);
+            eeprom.ReadPT100(HydroEEPROM.EE_PT100_CH5, ref serviceConfiguration.PT100_5);
+            eeprom.ReadPT100(HydroEEPROM.EE_PT100_CH6, ref serviceConfiguration.PT100_6);
+            eeprom.ReadPT100(HydroEEPROM.EE_PT100_CH7, ref serviceConfiguration.PT100_7);
+            eeprom.ReadPT100(HydroEEPROM.EE_PT100_CH8, ref serviceConfiguration.PT100_8);
+            eeprom.ReadSMSCalibration(HydroEEPROM.EE_ALARM_1, ref serviceConfiguration.Alarm1A, ref serviceConfiguration.Alarm1B);
+            eeprom.ReadSMSCalibration(HydroEEPROM.EE_ALARM_2, ref serviceConfiguration.Alarm2A, ref serviceConfiguration.Alarm2B);
+            eeprom.ReadSMSCalibration(HydroEEPROM.EE_ALARM_3, ref serviceConfiguration.Alarm3A, ref serviceConfiguration.Alarm3B);
             eeprom.ReadDate(ref serviceConfiguration.Year, ref serviceConfiguration.Month, ref serviceConfiguration.Day);
             ushort copyValue = 0;
             eeprom.ReadCheckbox(ref copyValue);

@@ -273,19 +273,19 @@ namespace HYDRO.Core.Services
 
         public void GetSdi()
         {
-            _hydroEEPROM.WriteSDI(0, _sdiModel.SdiA.Address, _sdiModel.SdiA.Ver, _sdiModel.SdiA.Index, _sdiModel.SdiA.Type);
-            _hydroEEPROM.WriteSDI(1, _sdiModel.SdiB.Address, _sdiModel.SdiB.Ver, _sdiModel.SdiB.Index, _sdiModel.SdiB.Type);
-            _hydroEEPROM.WriteSDI(2, _sdiModel.SdiC.Address, _sdiModel.SdiC.Ver, _sdiModel.SdiC.Index, _sdiModel.SdiC.Type);
-            _hydroEEPROM.WriteSDI(3, _sdiModel.SdiD.Address, _sdiModel.SdiD.Ver, _sdiModel.SdiD.Index, _sdiModel.SdiD.Type);
-            _hydroEEPROM.WriteSDI(4, _sdiModel.SdiE.Address, _sdiModel.SdiE.Ver, _sdiModel.SdiE.Index, _sdiModel.SdiE.Type);
-            _hydroEEPROM.WriteSDI(5, _sdiModel.SdiF.Address, _sdiModel.SdiF.Ver, _sdiModel.SdiF.Index, _sdiModel.SdiF.Type);
-            _hydroEEPROM.WriteSDI(6, _sdiModel.SdiG.Address, _sdiModel.SdiG.Ver, _sdiModel.SdiG.Index, _sdiModel.SdiG.Type);
-            _hydroEEPROM.WriteSDI(7, _sdiModel.SdiH.Address, _sdiModel.SdiH.Ver, _sdiModel.SdiH.Index, _sdiModel.SdiH.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_A, _sdiModel.SdiA.Address, _sdiModel.SdiA.Ver, _sdiModel.SdiA.Index, _sdiModel.SdiA.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_B, _sdiModel.SdiB.Address, _sdiModel.SdiB.Ver, _sdiModel.SdiB.Index, _sdiModel.SdiB.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_C, _sdiModel.SdiC.Address, _sdiModel.SdiC.Ver, _sdiModel.SdiC.Index, _sdiModel.SdiC.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_D, _sdiModel.SdiD.Address, _sdiModel.SdiD.Ver, _sdiModel.SdiD.Index, _sdiModel.SdiD.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_E, _sdiModel.SdiE.Address, _sdiModel.SdiE.Ver, _sdiModel.SdiE.Index, _sdiModel.SdiE.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_F, _sdiModel.SdiF.Address, _sdiModel.SdiF.Ver, _sdiModel.SdiF.Index, _sdiModel.SdiF.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_G, _sdiModel.SdiG.Address, _sdiModel.SdiG.Ver, _sdiModel.SdiG.Index, _sdiModel.SdiG.Type);
+            _hydroEEPROM.WriteSDI(HydroEEPROM.EE_SDI_H, _sdiModel.SdiH.Address, _sdiModel.SdiH.Ver, _sdiModel.SdiH.Index, _sdiModel.SdiH.Type);
         }
 
         public void GetSlotHourTime()
         {
-            for (byte hour = 1; hour < 27; hour++)
+            for (byte hour = 1; hour <= Consts.MAX_CHANNEL; hour++)
             {
                 ushort wordF = 0;
                 ushort wordS = 0;
@@ -356,52 +356,52 @@ namespace HYDRO.Core.Services
 
             if (_serviceConfiguration.Gprs)
             {
-                checkbox |= (1 << 8);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_GPRS;
             }
 
             if (_serviceConfiguration.Reconfiguration)
             {
-                checkbox |= (1 << 9);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_RECONFIG;
             }
 
             if (_serviceConfiguration.Analog1)
             {
-                checkbox |= (1 << 0);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG1;
             }
 
             if (_serviceConfiguration.Analog2)
             {
-                checkbox |= (1 << 1);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG2;
             }
 
             if (_serviceConfiguration.Analog3)
             {
-                checkbox |= (1 << 2);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG3;
             }
 
             if (_serviceConfiguration.Analog4)
             {
-                checkbox |= (1 << 3);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG4;
             }
 
             if (_serviceConfiguration.Analog5)
             {
-                checkbox |= (1 << 4);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG5;
             }
 
             if (_serviceConfiguration.Analog6)
             {
-                checkbox |= (1 << 5);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG6;
             }
 
             if (_serviceConfiguration.Analog7)
             {
-                checkbox |= (1 << 6);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG7;
             }
 
             if (_serviceConfiguration.Analog8)
             {
-                checkbox |= (1 << 7);
+                checkbox |= HydroEEPROM.EE_CHECKBOX_FLAG_ANALOG8;
             }
 
             _hydroEEPROM.WriteCheckbox(checkbox);
