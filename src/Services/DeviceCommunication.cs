@@ -63,8 +63,7 @@ namespace HYDRO.Core.Services
             {
                 byte[] data = hydroEEPROM.getPartEeprom(i);
                 deviceLink.Write(data);
-                bool unit = WaitToAns(0x56, 1);
-                if (!unit)
+                if (!WaitToAns(0x56, 1))
                 {
                     error = true;
                     return;
@@ -74,8 +73,7 @@ namespace HYDRO.Core.Services
                 currentBytesRead += data.Length;
             }
 
-            bool isError = WaitToAns(0x58, 20);
-            if (!isError)
+            if (!WaitToAns(0x58, 20))
             {
                 error = true;
                 return;
@@ -89,9 +87,9 @@ namespace HYDRO.Core.Services
             {
                 if (deviceLink.BytesToRead > 0)
                 {
-                    var temp = (byte)deviceLink.ReadByte();
-                    Console.WriteLine(temp.ToString());
-                    if (temp != good_ans)
+                    var answer = (byte)deviceLink.ReadByte();
+                    Console.WriteLine(answer.ToString());
+                    if (answer != good_ans)
                     {
                         errorMessage = "MsgBoxDeviceRaportedErrorMsgBoxRegisterError";
                         return false;
@@ -199,13 +197,13 @@ namespace HYDRO.Core.Services
 
                     br = deviceLink.Read(data, 64);
 
-                    int tmp = 0;
+                    int secondHalfSum = 0;
                     for (int x = 32; x < 64; x++)
                     {
-                        tmp += data[x];
+                        secondHalfSum += data[x];
                     }
 
-                    if (tmp == 0)
+                    if (secondHalfSum == 0)
                     {
                         br = br / 2;
                     }
@@ -264,21 +262,18 @@ namespace HYDRO.Core.Services
                 return;
             }
 
-            uint length1 = BitConverter.ToUInt32(data, 3);
-            bytesToRead = (int)length1;
+            bytesToRead = (int)BitConverter.ToUInt32(data, 3);
             currentBytesRead = 0;
 
             try
             {
                 byte[] signal = { 0x17 };
-                int i = 100;
 
                 using (var fileStream = new FileStream(filePath, FileMode.Append, FileAccess.Write))
                 {
                     // Read packets until transfer is done.
                     while (true)
                     {
-                        i++;
                         // Get next frame.
                         deviceLink.Write(signal);
                         Array.Clear(data, 0, 63);
@@ -302,7 +297,7 @@ namespace HYDRO.Core.Services
                         // Write to file.
                         fileStream.Write(data, 0, bytesRead); //bez ostatnich 32 bajtów!
 
-                        currentBytesRead = (int)length;
+                        currentBytesRead = length;
                     }
                 }
             }
@@ -337,14 +332,12 @@ namespace HYDRO.Core.Services
             try
             {
                 byte[] signal = { 0x17 };
-                int i = 100;
 
                 using (var fileStream = new FileStream(filePath, FileMode.Append, FileAccess.Write))
                 {
                     // Read packets until transfer is done.
                     while (true)
                     {
-                        i++;
                         // Get next frame.
                         deviceLink.Write(signal);
                         Array.Clear(data, 0, 63);
@@ -368,7 +361,7 @@ namespace HYDRO.Core.Services
                         // Write to file.
                         fileStream.Write(data, 0, bytesRead); //bez ostatnich 32 bajtów!
 
-                        currentBytesRead = (int)length;
+                        currentBytesRead = length;
                     }
                 }
             }
