@@ -5,9 +5,8 @@ namespace HYDRO.Core.Secure
         public static string Encipher(string input, int key = 3)
         {
             var output = string.Empty;
-            var inputlenght = input;
 
-            foreach (var ch in inputlenght)
+            foreach (var ch in input)
             {
                 output += Cipher(ch, key).ToString();
             }

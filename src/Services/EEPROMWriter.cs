@@ -182,7 +182,7 @@ namespace HYDRO.Core.Services
             if (fileReader && DeviceVersionSingleton.Version >= DeviceVersionSingleton.NewVersion)
             {
                 _ftpConfiguration.Password =
-                    $"{'#'}{CaesarCipher.Encipher(_ftpConfiguration.Password)}";
+                    $"#{CaesarCipher.Encipher(_ftpConfiguration.Password)}";
             }
 
             _hydroEEPROM.WriteFTP(
@@ -202,7 +202,7 @@ namespace HYDRO.Core.Services
             if (fileReader && DeviceVersionSingleton.Version >= DeviceVersionSingleton.NewVersion)
             {
                 _gprsConfiguration.Password =
-                    $"{'#'}{CaesarCipher.Encipher(_gprsConfiguration.Password)}";
+                    $"#{CaesarCipher.Encipher(_gprsConfiguration.Password)}";
             }
 
             _hydroEEPROM.WriteSIMPin(_gprsConfiguration.PinSim, _gprsConfiguration.PinSimIsChecked);
