@@ -215,7 +215,7 @@ namespace HYDRO.Core.Services
 
                 for (int a = 0; a < 16; a++)
                 {
-                    if ((joinedSlotHour & (ushort)(1 << a)) != 0)
+                    if ((joinedSlotHour & (1 << a)) != 0)
                     {
                         slotHourTime.Timer[i, a] = true;
                     }
@@ -226,7 +226,7 @@ namespace HYDRO.Core.Services
                 }
                 for (int a = 0; a < 8; a++)
                 {
-                    if ((joinedSlotMinute & (ushort)(1 << a)) != 0)
+                    if ((joinedSlotMinute & (1 << a)) != 0)
                     {
                         slotHourTime.Timer[i, a + 16] = true;
                     }
@@ -258,24 +258,24 @@ namespace HYDRO.Core.Services
             eeprom.ReadSMSCalibration(HydroEEPROM.EE_ALARM_2, ref serviceConfiguration.Alarm2A, ref serviceConfiguration.Alarm2B);
             eeprom.ReadSMSCalibration(HydroEEPROM.EE_ALARM_3, ref serviceConfiguration.Alarm3A, ref serviceConfiguration.Alarm3B);
             eeprom.ReadDate(ref serviceConfiguration.Year, ref serviceConfiguration.Month, ref serviceConfiguration.Day);
-            ushort copyValue = 0;
-            eeprom.ReadCheckbox(ref copyValue);
-            serviceConfiguration.Analog1 = SetCheckBox(0, copyValue);
-            serviceConfiguration.Analog2 = SetCheckBox(1, copyValue);
-            serviceConfiguration.Analog3 = SetCheckBox(2, copyValue);
-            serviceConfiguration.Analog4 = SetCheckBox(3, copyValue);
-            serviceConfiguration.Analog5 = SetCheckBox(4, copyValue);
-            serviceConfiguration.Analog6 = SetCheckBox(5, copyValue);
-            serviceConfiguration.Analog7 = SetCheckBox(6, copyValue);
-            serviceConfiguration.Analog8 = SetCheckBox(7, copyValue);
-            serviceConfiguration.Gprs = SetCheckBox(8, copyValue);
-            serviceConfiguration.Reconfiguration = SetCheckBox(9, copyValue);
+            ushort checkbox = 0;
+            eeprom.ReadCheckbox(ref checkbox);
+            serviceConfiguration.Analog1 = SetCheckBox(0, checkbox);
+            serviceConfiguration.Analog2 = SetCheckBox(1, checkbox);
+            serviceConfiguration.Analog3 = SetCheckBox(2, checkbox);
+            serviceConfiguration.Analog4 = SetCheckBox(3, checkbox);
+            serviceConfiguration.Analog5 = SetCheckBox(4, checkbox);
+            serviceConfiguration.Analog6 = SetCheckBox(5, checkbox);
+            serviceConfiguration.Analog7 = SetCheckBox(6, checkbox);
+            serviceConfiguration.Analog8 = SetCheckBox(7, checkbox);
+            serviceConfiguration.Gprs = SetCheckBox(8, checkbox);
+            serviceConfiguration.Reconfiguration = SetCheckBox(9, checkbox);
             return serviceConfiguration;
         }
 
-        private bool SetCheckBox(int i, ushort u1)
+        private bool SetCheckBox(int i, ushort checkbox)
         {
-            if ((u1 & (1 << i)) != 0)
+            if ((checkbox & (1 << i)) != 0)
             {
                 return true;
             }
