@@ -24,11 +24,11 @@ namespace HYDRO.Core.Device
         public void SetAddressByte(byte[] address)
         {
 
-            byte[] address2 = new byte[8];
+            byte[] bytes = new byte[8];
 
-            address.CopyTo(address2, 0);
+            address.CopyTo(bytes, 0);
 
-            this.address = BitConverter.ToUInt64(address2, 0);
+            this.address = BitConverter.ToUInt64(bytes, 0);
         }
 
         /// <summary>
@@ -37,13 +37,12 @@ namespace HYDRO.Core.Device
         public byte[] GetAddressByte()
         {
             byte[] address = new byte[6];
-            byte[] address2 = new byte[8];
 
-            address2 = BitConverter.GetBytes(this.address);
+            byte[] bytes = BitConverter.GetBytes(this.address);
 
             for (int i = 0; i < 6; i++)
             {
-                address[i] = address2[i];
+                address[i] = bytes[i];
             }
             return address;
         }
@@ -63,12 +62,12 @@ namespace HYDRO.Core.Device
         public static ulong Converter(byte[] address)
         {
 
-            byte[] address2 = new byte[8];
+            byte[] bytes = new byte[8];
 
-            address.CopyTo(address2, 0);
+            address.CopyTo(bytes, 0);
 
 
-            return BitConverter.ToUInt64(address2, 0);
+            return BitConverter.ToUInt64(bytes, 0);
         }
 
 
@@ -77,16 +76,15 @@ namespace HYDRO.Core.Device
         /// </summary>
         public static byte[] ConverterGetBytes(ulong address)
         {
-            byte[] address1 = new byte[8];
-            byte[] address2 = new byte[8];
+            byte[] result = new byte[8];
 
-            address2 = BitConverter.GetBytes(address);
+            byte[] bytes = BitConverter.GetBytes(address);
 
             for (int i = 0; i < 6; i++)
             {
-                address1[i] = address2[i];
+                result[i] = bytes[i];
             }
-            return address1;
+            return result;
         }
 
 
